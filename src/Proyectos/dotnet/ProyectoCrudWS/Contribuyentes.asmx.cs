@@ -15,7 +15,7 @@ namespace ProyectoCrudWS.CrudWS
         // Método para obtener la cadena de conexión
         private string GetConnectionString()
         {
-            string connectionString = "Data Source = dbws.example; Initial Catalog = Temp6; User Id = sa; Password= <password>; TrustServerCertificate=true;";
+            string connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString;
             return connectionString;
         }
          
