@@ -10,7 +10,7 @@ namespace Microsoft.AspNet.Identity.EntityFramework
 {
     public class IdentityUser
     {
-        public string Id { get; set; } = Guid.NewGuid().ToString();
+        public string Id { get; set; }
         public string Email { get; set; }
         public bool EmailConfirmed { get; set; }
         public string PasswordHash { get; set; }
