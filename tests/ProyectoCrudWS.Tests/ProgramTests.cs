@@ -39,6 +39,7 @@ public class ProgramTests(App app) : IClassFixture<App>
         object Row() => app.Sql($"SELECT Nombre || APaterno || clv_estado || clv_localidad FROM {table} WHERE {key} = @p0", id);
         Assert.Contains(">REGISTRO AGREGADO CON EXTITO<", Soap("Insertar", tabla, id, "Ana", 9));
         Assert.Equal("AnaLópez90001", Row());
+        Assert.DoesNotContain("EXTITO", Soap("Insertar", tabla, id));
         Assert.Contains(">REGISTRO MODIFICADO CON EXTITO<", Soap("Modificar", tabla, id, "Eva", 21));
         Assert.Equal("EvaLópez210001", Row());
         Assert.Contains(">REGISTRO ELIMINADO CON EXTITO<", Soap("Eliminar", tabla, id));
@@ -49,6 +50,7 @@ public class ProgramTests(App app) : IClassFixture<App>
     [Theory]
     [InlineData("%2fAccount%2fManage", "/Account/Manage")]
     [InlineData("", "/")]
+    [InlineData("http%3a%2f%2fexample.com%2f", "/")]
     public void LogIn_SignsInAndGoesToTheReturnUrlOrTheRoot(string returnUrl, string location)
     {
         var client = App.Client();

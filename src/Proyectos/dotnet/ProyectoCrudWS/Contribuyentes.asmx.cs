@@ -28,8 +28,8 @@ namespace ProyectoCrudWS.CrudWS
                 case "Alumnos":
                     try
                     {
-                        SqlCommand cmd = new SqlCommand();
-                        SqlConnection con = new SqlConnection(GetConnectionString());
+                        using SqlCommand cmd = new SqlCommand();
+                        using SqlConnection con = new SqlConnection(GetConnectionString());
                         con.Open();
                         string sql = "INSERT INTO [dbo].[Alumnos] ([Matricula],[Nombre],[APaterno],[AMaterno],[RFC],[CURP],[Sexo],[clv_estado],[clv_municipio],[clv_localidad]) VALUES(@matricula, @nombre, @aPaterno, @aMaterno, @rfc, @curp, @sexo, @clvEstado, @clvMunicipio, @clvLocalidad)";
                         cmd.CommandText = sql;
@@ -49,14 +49,15 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
+                        return "ERROR: " + exp.Message;
                     }
                     break;
 
                 case "Maestros":
                     try
                     {
-                        SqlCommand cmd = new SqlCommand();
-                        SqlConnection con = new SqlConnection(GetConnectionString());
+                        using SqlCommand cmd = new SqlCommand();
+                        using SqlConnection con = new SqlConnection(GetConnectionString());
                         con.Open();
                         string sql = "INSERT INTO [dbo].[Maestros] ([Nomina],[Nombre],[APaterno],[AMaterno],[RFC],[CURP],[Sexo],[clv_estado],[clv_municipio],[clv_localidad]) VALUES(@nomina, @nombre, @aPaterno, @aMaterno, @rfc, @curp, @sexo, @clvEstado, @clvMunicipio, @clvLocalidad)";
                         cmd.CommandText = sql;
@@ -76,14 +77,15 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
+                        return "ERROR: " + exp.Message;
                     }
                     break;
 
                 default:
                     try
                     {
-                        SqlCommand cmd = new SqlCommand();
-                        SqlConnection con = new SqlConnection(GetConnectionString());
+                        using SqlCommand cmd = new SqlCommand();
+                        using SqlConnection con = new SqlConnection(GetConnectionString());
                         con.Open();
                         string sql = "INSERT INTO [dbo].[Directivos] ([Nomina],[Nombre],[APaterno],[AMaterno],[RFC],[CURP],[Sexo],[clv_estado],[clv_municipio],[clv_localidad]) VALUES(@nomina, @nombre, @aPaterno, @aMaterno, @rfc, @curp, @sexo, @clvEstado, @clvMunicipio, @clvLocalidad)";
                         cmd.CommandText = sql;
@@ -103,6 +105,7 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
+                        return "ERROR: " + exp.Message;
                     }
                     break;
             }
@@ -119,8 +122,8 @@ namespace ProyectoCrudWS.CrudWS
                 case "Alumnos":
                     try
                     {
-                        SqlCommand cmd = new SqlCommand();
-                        SqlConnection con = new SqlConnection(GetConnectionString());
+                        using SqlCommand cmd = new SqlCommand();
+                        using SqlConnection con = new SqlConnection(GetConnectionString());
                         con.Open();
                         string sql = "UPDATE[dbo].[Alumnos] SET[Nombre] = @nombre, [APaterno] = @aPaterno, [AMaterno] = @aMaterno, [RFC] = @rfc, [CURP] = @curp, [Sexo] = @sexo, [clv_estado] = @clvEstado, [clv_municipio] = @clvMunicipio, [clv_localidad] = @clvLocalidad WHERE[Matricula] = @matricula";
                         cmd.CommandText = sql;
@@ -141,15 +144,15 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
-
+                        return "ERROR: " + exp.Message;
                     }
                     break;
 
                 case "Maestros":
                     try
                     {
-                        SqlCommand cmd = new SqlCommand();
-                        SqlConnection con = new SqlConnection(GetConnectionString());
+                        using SqlCommand cmd = new SqlCommand();
+                        using SqlConnection con = new SqlConnection(GetConnectionString());
                         con.Open();
                         string sql = "UPDATE [dbo].[Maestros] SET [Nombre] = @nombre, [APaterno] = @aPaterno, [AMaterno] = @aMaterno, [RFC] = @rfc, [CURP] = @curp, [Sexo] = @sexo, [clv_estado] = @clvEstado, [clv_municipio] = @clvMunicipio, [clv_localidad] = @clvLocalidad WHERE [Nomina] = @nomina";
                         cmd.CommandText = sql;
@@ -170,15 +173,15 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
-
+                        return "ERROR: " + exp.Message;
                     }
                     break;
 
                 default:
                     try
                     {
-                        SqlCommand cmd = new SqlCommand();
-                        SqlConnection con = new SqlConnection(GetConnectionString());
+                        using SqlCommand cmd = new SqlCommand();
+                        using SqlConnection con = new SqlConnection(GetConnectionString());
                         con.Open();
                         string sql = "UPDATE [dbo].[Directivos] SET [Nombre] = @nombre, [APaterno] = @aPaterno, [AMaterno] = @aMaterno, [RFC] = @rfc, [CURP] = @curp, [Sexo] = @sexo, [clv_estado] = @clvEstado, [clv_municipio] = @clvMunicipio, [clv_localidad] = @clvLocalidad WHERE [Nomina] = @nomina";
                         cmd.CommandText = sql;
@@ -199,7 +202,7 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
-
+                        return "ERROR: " + exp.Message;
                     }
                     break;
             }
@@ -228,7 +231,7 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
-
+                        return "ERROR: " + exp.Message;
                     }
                     break;
 
@@ -248,7 +251,7 @@ namespace ProyectoCrudWS.CrudWS
                     }
                     catch (Exception exp)
                     {
-
+                        return "ERROR: " + exp.Message;
                     }
                     break;
 

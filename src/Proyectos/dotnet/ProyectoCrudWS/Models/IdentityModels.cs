@@ -29,7 +29,7 @@ namespace ProyectoCrudWS
 
         public static void RedirectToReturnUrl(string returnUrl, HttpResponse response)
         {
-            if (!String.IsNullOrEmpty(returnUrl))
+            if (!String.IsNullOrEmpty(returnUrl) && returnUrl[0] == '/' && !returnUrl.StartsWith("//") && !returnUrl.StartsWith("/\\"))
             {
                 response.Redirect(returnUrl);
             }
