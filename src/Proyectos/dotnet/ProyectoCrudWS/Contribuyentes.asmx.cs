@@ -15,8 +15,7 @@ namespace ProyectoCrudWS.CrudWS
         // Método para obtener la cadena de conexión
         private string GetConnectionString()
         {
-            string connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString;
-            return connectionString;
+            return System.Configuration.ConfigurationManager.ConnectionStrings["DefaultConnection"].ConnectionString;
         }
          
         [WebMethod]
